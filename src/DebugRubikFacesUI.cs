@@ -15,7 +15,7 @@ namespace Celeste.Mod.EllaFen {
 		public override void Update() {
 			base.Update();
 
-			Visible = EllaFenModule.Settings.DebugTools.RubiksShowDebugUI;
+			Visible = EllaFenModule.Settings.DebugTools.RubiksShowDebugUI != RCMEnum_ShowUI.None;
 		}
 		
 		public override void Render() {

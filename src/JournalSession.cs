@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace Celeste.Mod.EllaFen {
     //класс, содержащий journal, записанный в ходе сессии. Хранится в сейве посессионно
-    internal class JournalSession {
+    public class JournalSession {
 
         /// <summary>
         /// Settable with a parameterless constructor, so the list can be written to and restored
@@ -13,7 +13,7 @@ namespace Celeste.Mod.EllaFen {
         public JournalSession() => GetListMoves = new List<JournalSessionMove>(); 
 
         //записать ход
-        public void AddMove(JournalMove move) => GetListMoves.Add(new JournalSessionMove{Description = move.Description,  isRegisteredInJournal=move.isRegisteredInJournal});
+        internal void AddMove(JournalMove move) => GetListMoves.Add(new JournalSessionMove{Description = move.Description,  isRegisteredInJournal=move.isRegisteredInJournal});
     }
 
     /// <summary>

@@ -145,7 +145,7 @@ namespace Celeste.Mod.EllaFen{
         foreach(RubikMoveTrigger mtrigger in level.Entities.FindAll<RubikMoveTrigger>()) mtrigger.RemoveSelf();
         foreach(RubikCubeProjectionEntity pentity in level.Entities.FindAll<RubikCubeProjectionEntity>()) pentity.RemoveSelf();
       }
-      if(EllaFenModule.Settings.DebugTools.RubiksShowDebugUI != RCMEnum_DebugUIModeType.None) level.Add(ui_debug = new DebugRubikFacesUI(this));
+      if(EllaFenModule.Settings.DebugTools.RubiksShowDebugUI != RCMEnum_ShowUI.None) level.Add(ui_debug = new DebugRubikFacesUI(this));
     }
 
     public void Descramble(){
@@ -1046,7 +1046,7 @@ namespace Celeste.Mod.EllaFen{
           break;
       }
       // Debug UI is added here as well, so turning the setting on after Awake still shows it.
-      if(EllaFenModule.Settings.DebugTools.RubiksShowDebugUI != RCMEnum_DebugUIModeType.None && ui_debug == null && Scene is Level level) level.Add(ui_debug = new DebugRubikFacesUI(this));
+      if(EllaFenModule.Settings.DebugTools.RubiksShowDebugUI != RCMEnum_ShowUI.None && ui_debug == null && Scene is Level level) level.Add(ui_debug = new DebugRubikFacesUI(this));
     }
 
     public override void Render(){

@@ -62,7 +62,7 @@ namespace Celeste.Mod.EllaFen {
 				int text_length = CustomTextController.GetTextLength(txt);
 				CustomTextController.DrawText(txt, this.pos_title - new Vector2(text_length/2, 0), this.color_text_title);
 			}
-			if(this.cube.GetState == RCMEnum_CubeState.Calculating || this.cube.GetState == RCMEnum_CubeState.Solved) {
+			if(this.cube.GetState == RCMEnum_CubeState.Normal || this.cube.GetState == RCMEnum_CubeState.Solved) {
 				bool is_gt_than_row = false;
 				int a = 0;
 				int b = 0;
