@@ -117,6 +117,7 @@ namespace Celeste.Mod.EllaFen {
                 for (int j = 0; j < s.GetVertices.Length; j++) s.GetVertices[j] = dict_moves[s.GetVerticesSaved[j]];
                 //стикер на новом месте - обновляем список сохранённых вершин
                 s.Save();  
+                s.RecalculateAllProjections();
             }
         }
     }

@@ -702,16 +702,16 @@ namespace Celeste.Mod.EllaFen{
      Vector3 midsidev0 = (v01 + v11) / 2;
      Vector3 midsidev1 = (v10 + v11) / 2;  
      // These split the diagonal from v01 to v10 into thirds.
-     Vector3 pts0 = 0.666f * v01 + 0.333f * v10;
-     Vector3 pts1 = 0.333f * v01 + 0.666f * v10;
+     Vector3 pts0 = 2f / 3 * v01 + 1f / 3 * v10;
+     Vector3 pts1 = 1f / 3 * v01 + 2f / 3 * v10;
      list_stickers.Add(new Sticker(clr, new Vector3[]{v00, v01, pts0}));
-     list_stickers.Add(new Sticker(clr, new Vector3[]{midsidev0, v01, pts0}));
+     list_stickers.Add(new Sticker(clr, new Vector3[]{midsidev0, pts0, v01}));
      list_stickers.Add(new Sticker(clr, new Vector3[]{v00, pts0, pts1}));
-     list_stickers.Add(new Sticker(clr, new Vector3[]{pts0, pts1, midsidev1, midsidev0}));
+     list_stickers.Add(new Sticker(clr, new Vector3[]{midsidev0, midsidev1, pts1, pts0}));
 
      list_stickers.Add(new Sticker(clr, new Vector3[]{v00, pts1, v10}));
-     list_stickers.Add(new Sticker(clr, new Vector3[]{midsidev1, pts1, v10}));
-     list_stickers.Add(new Sticker(clr, new Vector3[]{midsidev0, midsidev1, v11}));
+     list_stickers.Add(new Sticker(clr, new Vector3[]{midsidev1, v10, pts1}));
+     list_stickers.Add(new Sticker(clr, new Vector3[]{midsidev0, v11, midsidev1}));
     }
 
     

@@ -25,8 +25,8 @@ namespace Celeste.Mod.EllaFen
         {
             //  Инициализация
             v_rotate = Vector3.Zero;
-            // dx and dy are added to the X and Y rotation angles as a fixed tilt. v_sum stays zero
-            // until the first SetVectorRotate, so the tilt applies only from then.
+            // dx and dy are added to the X and Y rotation angles as a fixed tilt, applied by the
+            // first SetVectorRotate, which CubeProjection1 makes at once.
             v_offset = new Vector3(dx, dy, 0.0f);
             this.center = center;
             this.size_koef = size;
@@ -148,6 +148,8 @@ namespace Celeste.Mod.EllaFen
 
             foreach (Sticker sticker in list_stickers)
                 list_projections.Add(new StickerProjection1(this, sticker));
+
+            SetVectorRotate(Vector3.Zero);
         }
 
 
