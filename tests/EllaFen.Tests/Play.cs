@@ -36,6 +36,19 @@ namespace Celeste.Mod.EllaFen.Tests {
         public static string Room(string name, string entities, int x = 0) =>
             $"{{\"name\":\"{name}\",\"x\":{x},\"y\":0,\"width\":320,\"height\":180,\"entities\":[{{\"id\":1,\"name\":\"player\",\"x\":40,\"y\":170}}{(entities == "" ? "" : ",")}{entities}]}}";
 
+        //a RubikDashSchemeEntity: every direction None but those given as "Right=Right Clockwise" or "Up=Change direction"
+        public static string Scheme(int id, string scheme, string name, params string[] dashes) {
+            string attrs = "";
+            foreach (string dir in new[] { "Up", "Down", "Left", "Right", "UpLeft", "UpRight", "DownLeft", "DownRight" }) {
+                string given = dashes.FirstOrDefault(d => d.StartsWith(dir + "="));
+                string action = given == null ? "None" : given.Substring(dir.Length + 1);
+                string turn = action.Split(' ')[0];
+                bool is_axis = action != "None" && System.Enum.TryParse<RCMEnum_AxisType>(turn, out _);
+                attrs += $",\"dash{dir}\":\"{(is_axis ? turn : action)}\"" + (is_axis ? $",\"dash{dir}Direction\":\"{action.Split(' ')[1]}\"" : "");
+            }
+            return $"{{\"id\":{id},\"name\":\"EllaFen/RubikDashSchemeEntity\",\"x\":0,\"y\":0,\"scheme\":\"{scheme}\",\"name\":\"{name}\"{attrs}}}";
+        }
+
         public void Run(string script) => Host.Run(script);
         public Level Level => Host.Level;
         public EllaFenModuleSession Session => EllaFenModule.Instance.Session;
@@ -46,6 +59,8 @@ namespace Celeste.Mod.EllaFen.Tests {
             Level.Render();
             return string.Join("\n", Draw.Log);
         }
+
+        public Color Pixel(int x, int y) => Draw.Frame[y * Draw.WIDTH + x];
 
         //how many pixels of the world frame are not black, in a square around a room point
         public int LitAround(Vector2 at, int radius) {

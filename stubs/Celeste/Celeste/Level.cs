@@ -79,7 +79,7 @@ namespace Celeste {
 
         /// <summary>
         /// Unloads every entity, then adds the player at the room's spawn together with the room's
-        /// entities and triggers, so all are Added before any Awake.
+        /// entities and, after them, its triggers, so all are Added before any Awake.
         /// </summary>
         internal void orig_LoadLevel(Player.IntroTypes playerIntro, bool isFromLoader) {
             foreach (Entity e in Entities) Remove(e);
@@ -89,12 +89,14 @@ namespace Celeste {
             Engine.Output.WriteLine($"load room {room.Name} ({playerIntro}{(isFromLoader ? ", from loader" : "")})");
             EntityData spawn = room.Entities.FirstOrDefault(d => d.Name == "player");
             Add(new Player(room.Position + (spawn?.Position ?? Vector2.Zero)));
+            List<Entity> built = new List<Entity>();
             foreach (EntityData data in room.Entities.Where(d => d.Name != "player")) {
                 Entity e = data.Name == "goldenBerry" ? new Strawberry(data, room.Position)
                     : EntityLoaders.TryGetValue(data.Name, out var load) ? load(data, room.Position) : null;
                 if (e == null) Engine.Output.WriteLine("unknown entity " + data.Name);
-                else Add(e);
+                else built.Add(e);
             }
+            foreach (Entity e in built.OrderBy(e => e is Trigger)) Add(e);
             Entities.UpdateLists();
             FollowPlayer();
         }
