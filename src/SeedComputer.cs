@@ -197,11 +197,11 @@ namespace Celeste.Mod.EllaFen {
 					foreach(SeedComputerUIElement t in this.mass_elements)
 						if(t is SeedComputerUILetter) seed += ((SeedComputerUILetter)t).GetChar;
 					SeedController.SetCurrentSeed(seed);
-					// Entities that depend on the seed are refreshed only after the new seed is
-					// stored.
-					SeedController.UpdateSeedEntities(this.level);
 					SeedComputerUICheckbox cbox = (SeedComputerUICheckbox)this.mass_elements.FirstOrDefault<SeedComputerUIElement>(t => t is SeedComputerUICheckbox);
 					if(cbox != null) EllaFenModule.Instance.Session.RerollSeedOnDeath = cbox.GetValue;
+					// Entities that depend on the seed are refreshed only after the new seed and the
+					// box are stored, since the refresh reads the box back from the session.
+					SeedController.UpdateSeedEntities(this.level);
 					break;
 				case UIButtonActionEnum.Exit:
 					this.Deactivate();
