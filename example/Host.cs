@@ -141,7 +141,6 @@ namespace Celeste.Mod.EllaFen.Example {
         private void EnterRoom(string name) {
             if (Level == null) {
                 Level = new Level(new Session(Map, name));
-                Engine.Scene = Level;
                 Level.LoadLevel(Player.IntroTypes.Respawn, true);
             } else {
                 Level.Session.Level = name;

@@ -13,7 +13,7 @@ namespace Celeste {
 
     public class Player : Entity {
         public enum IntroTypes { Transition, Respawn }
-        public const int StNormal = 0, StDash = 2, StRedDash = 5, StDummy = 11, StStarFly = 19;
+        public const int StNormal = 0, StRedDash = 5, StDummy = 11, StStarFly = 19;
 
         public Vector2 Speed;
         public bool Dead;

@@ -49,7 +49,7 @@ namespace Monocle {
         public override float Height { get => height; set => height = value; }
     }
 
-    public class Entity : IEnumerable<Component> {
+    public class Entity {
         public Vector2 Position;
         public bool Active = true;
         public bool Visible = true;
@@ -115,9 +115,6 @@ namespace Monocle {
         }
 
         public bool CollideCheck(Entity other) => other != this && other.Collidable && other.collider != null && CollideRect(other.collider.Bounds);
-
-        public IEnumerator<Component> GetEnumerator() => components.GetEnumerator();
-        IEnumerator IEnumerable.GetEnumerator() => components.GetEnumerator();
     }
 
     /// <summary>
@@ -128,7 +125,6 @@ namespace Monocle {
         private readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         private readonly bool remove_on_complete;
         private float wait;
-        public bool Finished { get; private set; }
 
         public Coroutine(IEnumerator routine, bool removeOnComplete = true) : base(true, false) {
             stack.Push(routine);
@@ -154,7 +150,6 @@ namespace Monocle {
                 else if (now.Current is int i) wait = i;
                 return;
             }
-            Finished = true;
             Active = false;
             if (remove_on_complete) RemoveSelf();
         }
@@ -259,7 +254,6 @@ namespace Monocle {
 
     public static class Engine {
         public static float DeltaTime = 1f / 60f;
-        public static Scene Scene;
         /// <summary>Where sounds, dialog boxes and other events of the stand-in are printed.</summary>
         public static System.IO.TextWriter Output = Console.Out;
     }

@@ -49,8 +49,6 @@ namespace Monocle {
             }
         }
 
-        public bool Has(string path) => textures.ContainsKey(path);
-
         public MTexture this[string path] => textures.TryGetValue(path ?? "", out MTexture t) ? t : throw new KeyNotFoundException($"No texture '{path}' in the atlas");
     }
 
