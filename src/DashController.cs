@@ -53,14 +53,15 @@ namespace Celeste.Mod.EllaFen
         static void onPlayerDashBegin(On.Celeste.Player.orig_DashBegin orig, Player self)
         {
             orig.Invoke(self);
-            if (current_scheme != null)
+            RubikDashSchemeEntity scheme = current_scheme;
+            if (scheme != null)
             {
                 Level level = self.SceneAs<Level>();
                 Vector2 dashVector = self.OverrideDashDirection ?? (Vector2)playerLastAim.GetValue(self);
                 // Red dashes, feather flight and cancel triggers touching the player for this
                 // direction leave the cubes unmoved.
                 if (self.StateMachine.State != Player.StRedDash && self.StateMachine.State != Player.StStarFly && !level.Entities.FindAll<RubikCancelDashTrigger>().Exists((RubikCancelDashTrigger t) => t.CollideCheck(self) && t.isCancelDash(dashVector)))
-                    foreach (RubikCube cube in level.Entities.FindAll<RubikCube>()) current_scheme.Dash(cube, dashVector);
+                    foreach (RubikCube cube in level.Entities.FindAll<RubikCube>()) scheme.Dash(cube, dashVector);
             }
         }
 

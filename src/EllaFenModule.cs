@@ -14,7 +14,7 @@ namespace Celeste.Mod.EllaFen {
 
         public EllaFenModule() => Instance = this;
 
-        public override void Load() => DashController.Load();
+        public override void Load() { }
 
         public override void Unload() => DashController.Unload();
     }

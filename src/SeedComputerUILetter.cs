@@ -126,6 +126,7 @@ namespace Celeste.Mod.EllaFen {
 
             //сброс переменной, нужной для плавного перемещения букв
             pos_dest = index;
+            index_koef = 0;
 
             //обновить текущую букву
             UpdateChar();

@@ -38,6 +38,7 @@ namespace Celeste.Mod.EllaFen {
 
         public override void Awake(Scene scene) {
             base.Awake(scene);
+            SeedController.Initialize();
             // Runs in Awake, so the room's entities are already added. Only the first RubikCube
             // found is used, and any others are ignored.
             RubikCube cube = (scene as Level).Entities.FindAll<RubikCube>().FirstOrDefault();    //найди на комнате первый кубик

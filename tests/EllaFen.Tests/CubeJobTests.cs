@@ -26,6 +26,8 @@ namespace Celeste.Mod.EllaFen.Tests {
             RubikCube b = play.First<RubikCube>();
             Assert.NotSame(a, b);
             Assert.Equal(Stickers(a).Select(v => v.ToString()), Stickers(b).Select(v => v.ToString()));
+            RubikCube bob = new Play(Room(cube), "name Bob\nroom a\nwait 220").First<RubikCube>();
+            Assert.NotEqual(Stickers(a).Select(v => v.ToString()), Stickers(bob).Select(v => v.ToString()));
         }
 
         [Fact]
@@ -44,10 +46,11 @@ namespace Celeste.Mod.EllaFen.Tests {
         [Fact]
         public void DashesFollowTheSchemeUnlessCancelled() {
             string cancel = "{\"id\":5,\"name\":\"EllaFen/RubikCancelDashTrigger\",\"x\":180,\"y\":80,\"width\":40,\"height\":40,\"dirOnly\":\"Right\"}";
-            Play play = new Play(Room(Cube() + "," + cancel + "," +
+            Play play = new Play(Room(Cube() + "," + Cube().Replace("\"id\":2", "\"id\":6") + "," + cancel + "," +
                 Play.Scheme(3, "Main", "Main", "Right=Right Clockwise", "Up=Change direction", "Down=Go to scheme 1", "DownLeft=Up Default") + "," +
-                Play.Scheme(4, "Scheme1", "One", "Left=Go to main scheme", "Right=Up Clockwise")), "room a\nwait 2");
+                Play.Scheme(4, "Scheme1", "One", "Left=Go to main scheme", "Right=Up Clockwise", "Down=Right Clockwise")), "room a\nwait 2");
             RubikCube cube = play.First<RubikCube>();
+            RubikCube other = play.Level.Entities.FindAll<RubikCube>()[1];
             play.Run("dash Right\nwait 30\ndash UpLeft\nwait 30\ndash DownLeft\nwait 30");
             Assert.Equal(new[] { "R", "U'" }, Moves(cube));
             play.Run("dash Up\ndash DownLeft\nwait 30");
@@ -55,6 +58,7 @@ namespace Celeste.Mod.EllaFen.Tests {
             play.Run("dash Down\ndash Right\nwait 30");
             Assert.Equal(RCMEnum_ControlScheme.Scheme1, DashController.GetCurrentScheme().GetScheme);
             Assert.Equal(new[] { "R", "U" }, Moves(cube));
+            Assert.Equal(Moves(cube), Moves(other));
             play.Run("dash Left\ndash Right\nwait 30");
             Assert.Equal(new[] { "R", "U", "R" }, Moves(cube));
 

@@ -8,14 +8,14 @@ namespace Celeste.Mod.EllaFen.Tests {
             $"{{\"id\":2,\"name\":\"EllaFen/RubikCube\",\"x\":160,\"y\":90,\"cubeType\":\"{type}\"{more}}}";
 
         [Theory]
-        [InlineData("2x2x2")] [InlineData("2x2x3")] [InlineData("2x3x3")] [InlineData("3x3x3")]
-        [InlineData("Mirror 2x2")] [InlineData("Mirror 3x3")] [InlineData("Mirror Floppy")] [InlineData("Floppy Cube")]
-        [InlineData("Dino Cube")] [InlineData("Skewb")] [InlineData("Clover Cube")] [InlineData("Petal Pyraminx")]
-        [InlineData("Axis Cube")] [InlineData("Kilominx")] [InlineData("Megaminx")]
-        public void EveryTypeBuildsSolvedAndIsDrawnAtTheEntity(string type) {
+        [InlineData("2x2x2", 6, 24)] [InlineData("2x2x3", 6, 32)] [InlineData("2x3x3", 6, 42)] [InlineData("3x3x3", 6, 54)]
+        [InlineData("Mirror 2x2", 6, 24)] [InlineData("Mirror 3x3", 6, 54)] [InlineData("Mirror Floppy", 6, 34)] [InlineData("Floppy Cube", 6, 30)]
+        [InlineData("Dino Cube", 6, 24)] [InlineData("Skewb", 6, 30)] [InlineData("Clover Cube", 6, 48)] [InlineData("Petal Pyraminx", 4, 48)]
+        [InlineData("Axis Cube", 6, 42)] [InlineData("Kilominx", 12, 60)] [InlineData("Megaminx", 12, 132)]
+        public void EveryTypeBuildsSolvedAndIsDrawnAtTheEntity(string type, int faces, int stickers) {
             Play play = new Play(Play.Room("a", Cube(type)), "room a\nwait 1");
             RubikCube cube = play.First<RubikCube>();
-            Assert.NotEmpty(cube.GetListFaces);
+            Assert.Equal((faces, stickers), (cube.GetListFaces.Count, cube.GetListStickers.Count(s => s.isFaceSticker)));
             Assert.All(cube.GetListFaces, f => Assert.True(f.isSolved()));
             Assert.True(play.LitAround(new Vector2(160, 90), 30) > 300);
             Assert.Equal(0, play.LitAround(new Vector2(40, 40), 20));

@@ -27,6 +27,7 @@ namespace Celeste.Mod.EllaFen.Tests {
         /// <summary>rooms: JSON objects of rooms; script: commands, run after the mod loads.</summary>
         public Play(string rooms, string script = "") {
             foreach (VirtualButton b in Input.All) b.Held = false;
+            EllaFenModule.Instance?.Unload();   //the last test's game closes, and its hooks with it
             Host = new Host(ModRoot, Output);
             Host.LoadMod();
             Host.LoadMap("{\"rooms\":[" + rooms + "]}");

@@ -11,6 +11,7 @@ namespace Celeste.Mod.EllaFen.Tests {
         [Fact]
         public void FirstSeedFollowsTheSaveNameAndTheLabelShowsIt() {
             string seed = new Play(Play.Room("a", CUBE), "name Ella\nroom a").Session.Seed;
+            Assert.Contains($"\"Seed: {seed}\"", new Play(Play.Room("a", LABEL), "name Ella\nroom a\nwait 1").Render());
             Assert.NotEqual(seed, new Play(Play.Room("a", CUBE), "name Bob\nroom a").Session.Seed);
             Play play = new Play(Play.Room("a", CUBE + "," + LABEL), "name Ella\nroom a\nwait 1");
             Assert.Equal(seed, play.Session.Seed);
@@ -60,6 +61,10 @@ namespace Celeste.Mod.EllaFen.Tests {
             play.Run("press talk\nwait 1\npause\nwait 1\nunpause\nwait 1");
             Assert.Equal(Player.StNormal, play.Host.Player.StateMachine.State);
             Assert.DoesNotContain("window", play.Render());
+
+            //Cancel mid-scroll: on reopening the letter is drawn centred again
+            play.Run("press talk\nwait 1\npress menuup\nwait 1\npress menuup\npress menuleft\npress talk\nwait 30\npress talk\nwait 1");
+            Assert.Contains($"hud text (540,320) \"{edited[0]}\"", play.Render());
         }
 
         [Fact]
