@@ -298,8 +298,11 @@ namespace Celeste.Mod.EllaFen {
 
 				yield return null;
 			}
-			// Snaps to exactly 8 after the last frame overshoots.
+			// Snaps to exactly 8 after the last frame overshoots, solids included.
 			height = 8f;
+			solidTop.Collider.Height = height;
+			solidBottom.Collider.Height = height;
+			solidBottom.Y = Position.Y + h - height;
 
 			is_opened = true;
 		}

@@ -126,10 +126,10 @@ namespace Celeste.Mod.EllaFen{
         for(int i = 0; i < scramble_rotates.Length; i++){
           int ix = Calc.Random.Next(list_axis.Count);
           bool dir = Calc.Random.NextDouble() < 0.5;
-          // The magnitude is the index into list_axis and the sign carries the direction. For
-          // example, 3 is axis 3 clockwise and -3 is axis 3 counter-clockwise. Update decodes it
-          // with Math.Abs and "> 0".
-          scramble_rotates[i] = ix * (dir ? 1 : -1);
+          // The magnitude is one more than the index into list_axis and the sign carries the
+          // direction. For example, 4 is axis 3 clockwise and -4 is axis 3 counter-clockwise.
+          // Update decodes it with Math.Abs minus one and "> 0".
+          scramble_rotates[i] = (ix + 1) * (dir ? 1 : -1);
         }
         SeedController.StopRandomizer();
       }
@@ -1028,7 +1028,7 @@ namespace Celeste.Mod.EllaFen{
           else if(id_scramble >= scramble_rotates.Length) state = RCMEnum_CubeState.Normal;
           else{
             int inxas = scramble_rotates[id_scramble];
-            int id_axis = Math.Abs(inxas);
+            int id_axis = Math.Abs(inxas) - 1;
             bool direction = inxas > 0;
             TryRotateAxis(list_axis[id_axis], direction, false);
             // One scramble move is issued per finished animation, with a sound on every third

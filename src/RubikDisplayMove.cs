@@ -35,8 +35,8 @@ namespace Celeste.Mod.EllaFen {
 			this.colDY = data.Int("colDY", 0);
 			this.pos_title = this.Position + new Vector2(this.w/2, data.Int("titleY", 0));
 			// This is the number of text rows that fit below colY. For example, h 100, colY 20,
-			// margin 12 and colDY 8 give 68/8 = 8. colDY must not be zero.
-			this.row_max = (this.h - this.colY - data.Int("bottomMargin", 12))/this.colDY;
+			// margin 12 and colDY 8 give 68/8 = 8. With colDY zero every row fits.
+			this.row_max = this.colDY == 0 ? int.MaxValue : (this.h - this.colY - data.Int("bottomMargin", 12))/this.colDY;
 		}
 		public override void Awake(Scene scene) {
 			base.Awake(scene);
@@ -57,6 +57,7 @@ namespace Celeste.Mod.EllaFen {
 		{
 			base.Render();
 			this.texture.Draw(this.Position);
+			if(this.cube == null) return;
 			string txt = this.dict_cube_texts[this.cube.GetState].Replace("::PERC::", this.cube.GetStatePercentage.ToString()).Replace("::MOVES::", this.cube.GetJournalManual.GetCountMoves.ToString());
 			if(txt != "") {
 				int text_length = CustomTextController.GetTextLength(txt);
@@ -67,8 +68,8 @@ namespace Celeste.Mod.EllaFen {
 				int a = 0;
 				int b = 0;
 				// mt is the row index of the last move. For example, 10 moves in 3 columns give
-				// (10-1)/3 = 3. columns must not be zero.
-				int mt = (this.cube.GetJournalManual.GetListMoves.Count - 1)/this.columns;
+				// (10-1)/3 = 3. Below one column, the loop below puts each move on its own row.
+				int mt = (this.cube.GetJournalManual.GetListMoves.Count - 1)/Math.Max(1, this.columns);
 				if(mt > this.row_max) {
 					// When the rows exceed row_max, b starts negative so the oldest rows are
 					// skipped and the newest stay visible. For example, mt 5 and row_max 3 start b

@@ -6,13 +6,14 @@ namespace Celeste.Mod.EllaFen.Tests {
         private const string STILL = ",\"scrambleRotates\":0,\"delayScramble\":0";
         private const string TEXTURE = "Evidence02/objects_cubes/seed_computer/idle00";
 
-        private static string Display(int id, int x, int width) =>
+        private static string Display(int id, int x, int width, string grid = "\"columns\":2,\"colDY\":10,") =>
             $"{{\"id\":{id},\"name\":\"EllaFen/RubikDisplayMove\",\"x\":{x},\"y\":20,\"width\":{width},\"height\":60,\"texture\":\"{TEXTURE}\"," +
-            "\"columns\":2,\"colX\":4,\"colY\":14,\"colDX\":20,\"colDY\":10,\"titleY\":4,\"colorTextMovesUnreg\":\"E5000B\",\"colorTextMoves\":\"00FF11\"}";
+            grid + "\"colX\":4,\"colY\":14,\"colDX\":20,\"titleY\":4,\"colorTextMovesUnreg\":\"E5000B\",\"colorTextMoves\":\"00FF11\"}";
 
         [Fact]
         public void DisplayShowsTheStateAndTheNewestMoves() {
-            Play play = new Play(Play.Room("a", CubeTests.Cube("3x3x3", ",\"scrambleRotates\":4,\"delayScramble\":0") + "," + Display(4, 200, 100) + "," + Display(5, 20, 80)), "room a\nwait 11");
+            Play play = new Play(Play.Room("a", CubeTests.Cube("3x3x3", ",\"scrambleRotates\":4,\"delayScramble\":0") + "," + Display(4, 200, 100) + "," + Display(5, 20, 80) + "," + Display(6, 100, 80, "\"colDY\":10,")) +
+                "," + Play.Room("b", Display(7, 20, 80, ""), 320), "room a\nwait 11");
             string hud = play.Render();
             Assert.Matches("\"Scrambling [1-9][0-9]%\"", hud);
             Assert.Matches("\"[1-9][0-9]%\"", hud);
@@ -43,6 +44,10 @@ namespace Celeste.Mod.EllaFen.Tests {
             Assert.DoesNotContain("\"X\"", hud);
             Assert.Contains("world text (224,54) \"F\"", hud);
             Assert.Contains("world text (204,64) \"B\"", hud);
+            Assert.Contains("world text (104,54) \"F\"", hud);
+
+            play.Run("room b\nwait 2");
+            Assert.Equal(new[] { "world texture (340,20) " + TEXTURE }, play.Render().Split('\n'));
         }
 
         [Fact]
