@@ -364,7 +364,7 @@ namespace Celeste.Mod.EllaFen{
       double[] q = new double[countSides];
       // At cube_size 50: half-square 37.5, line distance r = 20.625, and layer offset 4.6875.
       float center_circle = 0.75f * cube_size;
-      float d_center_up_down_directrissa = 0.125f * center_circle;
+      float layer_offset = 0.125f * center_circle;
       double r = 0.55f * center_circle;
       double gamma = 0.8576548004221259;
       // Each of the five cut lines is perpendicular to a radius at 72° steps and at distance r
@@ -408,8 +408,8 @@ namespace Celeste.Mod.EllaFen{
         a[i] = choose.Last(t => t != Vector3.Zero);
         b[i] = choose.First(t => t != Vector3.Zero);
       }
-      Vector3 up = new Vector3(0, 0, -d_center_up_down_directrissa);
-      Vector3 down = new Vector3(0, 0, d_center_up_down_directrissa);
+      Vector3 up = new Vector3(0, 0, -layer_offset);
+      Vector3 down = new Vector3(0, 0, layer_offset);
       center_sides[0] = new Vector3(center_circle, center_circle, 0);
       center_sides[1] = new Vector3(center_circle, -center_circle, 0);
       center_sides[2] = new Vector3(-center_circle, -center_circle, 0);
@@ -434,10 +434,10 @@ namespace Celeste.Mod.EllaFen{
         list_stickers.Add(new Sticker(d, new Vector3[]{S[3] + n, b[3] + n, center_sides[1] + n, a[4] + n}));
         list_stickers.Add(new Sticker(d, new Vector3[]{S[4] + n, b[4] + n, b[0] + n}));
       }
-      RCMEnum_AxisType[] ept = new RCMEnum_AxisType[]{RCMEnum_AxisType.UpLeft, RCMEnum_AxisType.DownLeft, RCMEnum_AxisType.Down, RCMEnum_AxisType.DownRight, RCMEnum_AxisType.UpRight};
+      RCMEnum_AxisType[] cut_axis_types = new RCMEnum_AxisType[]{RCMEnum_AxisType.UpLeft, RCMEnum_AxisType.DownLeft, RCMEnum_AxisType.Down, RCMEnum_AxisType.DownRight, RCMEnum_AxisType.UpRight};
       // Each cut axis is spanned by a pentagon edge through both layers and allows only half
       // turns.
-      for(int i = 0; i < countSides; i++) list_axis.Add(new AxisSurface(S[i] + up, S[i] + down, S[(i + 1) % countSides] + down, (S[i] + S[(i+1) % countSides]) / 2, ept[i], 2, RCMEnum_AxisDirection.Normal));
+      for(int i = 0; i < countSides; i++) list_axis.Add(new AxisSurface(S[i] + up, S[i] + down, S[(i + 1) % countSides] + down, (S[i] + S[(i+1) % countSides]) / 2, cut_axis_types[i], 2, RCMEnum_AxisDirection.Normal));
       
       Vector3[] edgevertices = new Vector3[]{a[0], a[1], center_sides[0], b[4], b[0], b[3], center_sides[1], a[4], a[2], center_sides[2], a[3], b[1], center_sides[3], b[2], a[0]};
       // There must be exactly one colour per consecutive pair of edgevertices: 14 colours for the
@@ -608,7 +608,7 @@ namespace Celeste.Mod.EllaFen{
 
       int countPoints = 5;
       Vector3[] delta = new Vector3[len];
-      Vector3[] exclud = new Vector3[len], exclud2 = new Vector3[len];
+      Vector3[] perpendicular = new Vector3[len], perpendicular_back = new Vector3[len];
       for(int i = 0; i < len; i++){
         Vector3 v = vertices[i] - midp;
         delta[i] = v;
@@ -617,14 +617,14 @@ namespace Celeste.Mod.EllaFen{
         // The perpendicular is that offset turned 90° inside the face; the throw is reached only
         // for input not lying on an axis-aligned face.
         if(v.X == 0){
-          exclud[i] = new Vector3(0, -v.Z, v.Y);
-          exclud2[i] = new Vector3(0, v.Z, -v.Y);
+          perpendicular[i] = new Vector3(0, -v.Z, v.Y);
+          perpendicular_back[i] = new Vector3(0, v.Z, -v.Y);
         }else if(v.Y == 0){
-          exclud[i] = new Vector3(-v.Z, 0, v.X);
-          exclud2[i] = new Vector3(v.Z, 0, -v.X);
+          perpendicular[i] = new Vector3(-v.Z, 0, v.X);
+          perpendicular_back[i] = new Vector3(v.Z, 0, -v.X);
         }else if(v.Z == 0){
-          exclud[i] = new Vector3(-v.Y, v.X, 0);
-          exclud2[i] = new Vector3(v.Y, -v.X, 0);
+          perpendicular[i] = new Vector3(-v.Y, v.X, 0);
+          perpendicular_back[i] = new Vector3(v.Y, -v.X, 0);
         }else throw new Exception("???");
       }
       Vector3[,] x = new Vector3[len, countPoints], y = new Vector3[len, countPoints];
@@ -634,8 +634,8 @@ namespace Celeste.Mod.EllaFen{
           // 0.222, 0.25, 0.222, 0.139, scaled by the length of the perpendicular.
           float p = (j + 1f) / (countPoints + 1);
           float l = 0.25f - (p - 0.5f) * (p - 0.5f);
-          x[i, j] = midp + p * delta[i] + l * exclud[i];
-          y[i, j] = midp + p * delta[i] + l * exclud2[i];
+          x[i, j] = midp + p * delta[i] + l * perpendicular[i];
+          y[i, j] = midp + p * delta[i] + l * perpendicular_back[i];
           
         }
       }
@@ -813,17 +813,17 @@ namespace Celeste.Mod.EllaFen{
       Vector3 mid = (vA + vB + vC) / 3;
       AxisSurface center_rotate = new AxisSurface(vA, vB, vC, mid, RCMEnum_AxisType.None, 1, RCMEnum_AxisDirection.Normal);
       Vector3 center_rotating = 0.4f * vA + 0.6f * mid;
-      Vector3[] old = new Vector3[18];
+      Vector3[] ring = new Vector3[18];
       // This is a ring of 18 points, 20° apart, swept around the face normal about a point 60% of
       // the way from vA to the face centre. The petal stickers below reuse its indices 0, 1, 5, 7,
       // 11, 13 and 17 as shared seams.
-      for(int i = 0; i < old.Length; i++) old[i] = center_rotate.RotatePointAroundAxis(center_rotating, 2 * i * (float)Math.PI / 18);
-      list_stickers.Add(new Sticker(clr, new Vector3[]{old[17], old[0], old[1], mid}));
-      list_stickers.Add(new Sticker(clr, new Vector3[]{old[1], old[2], old[3], old[4], old[5], mid}));
-      list_stickers.Add(new Sticker(clr, new Vector3[]{old[5], old[6], old[7], mid}));
-      list_stickers.Add(new Sticker(clr, new Vector3[]{old[7], old[8], old[9], old[10], old[11], mid}));
-      list_stickers.Add(new Sticker(clr, new Vector3[]{old[11], old[12], old[13], mid}));
-      list_stickers.Add(new Sticker(clr, new Vector3[]{old[13], old[14], old[15], old[16], old[17], mid}));
+      for(int i = 0; i < ring.Length; i++) ring[i] = center_rotate.RotatePointAroundAxis(center_rotating, 2 * i * (float)Math.PI / 18);
+      list_stickers.Add(new Sticker(clr, new Vector3[]{ring[17], ring[0], ring[1], mid}));
+      list_stickers.Add(new Sticker(clr, new Vector3[]{ring[1], ring[2], ring[3], ring[4], ring[5], mid}));
+      list_stickers.Add(new Sticker(clr, new Vector3[]{ring[5], ring[6], ring[7], mid}));
+      list_stickers.Add(new Sticker(clr, new Vector3[]{ring[7], ring[8], ring[9], ring[10], ring[11], mid}));
+      list_stickers.Add(new Sticker(clr, new Vector3[]{ring[11], ring[12], ring[13], mid}));
+      list_stickers.Add(new Sticker(clr, new Vector3[]{ring[13], ring[14], ring[15], ring[16], ring[17], mid}));
       
       float rbig = 0.85f;
       Vector3 rbigA = rbig * vA + (1 - rbig) * vB;
@@ -833,13 +833,13 @@ namespace Celeste.Mod.EllaFen{
       Vector3 rbigC = rbig * vB + (1 - rbig) * vC;
       Vector3 rbigC2 = rbig * vC + (1 - rbig) * vB;
       
-      list_stickers.Add(new Sticker(clr, new Vector3[]{vA, rbigA, old[1], old[0], old[17], rbigB}));
-      list_stickers.Add(new Sticker(clr, new Vector3[]{vB, rbigC, old[7], old[6], old[5], rbigA2}));
-      list_stickers.Add(new Sticker(clr, new Vector3[]{vC, rbigB2, old[13], old[12], old[11], rbigC2}));
+      list_stickers.Add(new Sticker(clr, new Vector3[]{vA, rbigA, ring[1], ring[0], ring[17], rbigB}));
+      list_stickers.Add(new Sticker(clr, new Vector3[]{vB, rbigC, ring[7], ring[6], ring[5], rbigA2}));
+      list_stickers.Add(new Sticker(clr, new Vector3[]{vC, rbigB2, ring[13], ring[12], ring[11], rbigC2}));
 
-      list_stickers.Add(new Sticker(clr, new Vector3[]{old[1], old[2], old[3], old[4], old[5], rbigA2, rbigA}));
-      list_stickers.Add(new Sticker(clr, new Vector3[]{old[7], old[8], old[9], old[10], old[11], rbigC2, rbigC}));
-      list_stickers.Add(new Sticker(clr, new Vector3[]{old[13], old[14], old[15], old[16], old[17], rbigB, rbigB2}));
+      list_stickers.Add(new Sticker(clr, new Vector3[]{ring[1], ring[2], ring[3], ring[4], ring[5], rbigA2, rbigA}));
+      list_stickers.Add(new Sticker(clr, new Vector3[]{ring[7], ring[8], ring[9], ring[10], ring[11], rbigC2, rbigC}));
+      list_stickers.Add(new Sticker(clr, new Vector3[]{ring[13], ring[14], ring[15], ring[16], ring[17], rbigB, rbigB2}));
     }
 
     private void CreateKilominx(){
@@ -849,20 +849,20 @@ namespace Celeste.Mod.EllaFen{
       Vector3[] ring_bottom = new Vector3[5];
       // At cube_size 50 the radius is 31.25. The upper rings are offset half a 72° step from the
       // lower rings.
-      float lenvec = cube_size / 1.6f;
-      float chot = 2 * (float)Math.PI / 5;
-      float datin = (float)(Math.PI / 6);
+      float radius = cube_size / 1.6f;
+      float step_angle = 2 * (float)Math.PI / 5;
+      float base_angle = (float)(Math.PI / 6);
 
       for(int i = 0; i < 5; i++) {
-        float trig_var = 1.754f, trig_var1 = 0.3603f;
-        float phi = (i - 0.5f) * chot, theta = trig_var * datin;
-        ring_top[i] = lenvec * new Vector3((float)(Math.Sin(phi) * Math.Cos(theta)), (float)(Math.Cos(phi) * Math.Cos(theta)), (float)Math.Sin(theta));
-        phi = (i - 0.5f) * chot; theta = trig_var1 * datin;
-        ring_upper[i] = lenvec * new Vector3((float)(Math.Sin(phi) * Math.Cos(theta)), (float)(Math.Cos(phi) * Math.Cos(theta)), (float)Math.Sin(theta));
-        phi = (i + 0.0f) * chot; theta = -(trig_var1 * datin);
-        ring_lower[i] = lenvec * new Vector3((float)(Math.Sin(phi) * Math.Cos(theta)), (float)(Math.Cos(phi) * Math.Cos(theta)), (float)Math.Sin(theta));
-        phi = (i + 0.0f) * chot; theta = -(trig_var * datin);
-        ring_bottom[i] = lenvec * new Vector3((float)(Math.Sin(phi) * Math.Cos(theta)), (float)(Math.Cos(phi) * Math.Cos(theta)), (float)Math.Sin(theta));
+        float top_elevation = 1.754f, upper_elevation = 0.3603f;
+        float phi = (i - 0.5f) * step_angle, theta = top_elevation * base_angle;
+        ring_top[i] = radius * new Vector3((float)(Math.Sin(phi) * Math.Cos(theta)), (float)(Math.Cos(phi) * Math.Cos(theta)), (float)Math.Sin(theta));
+        phi = (i - 0.5f) * step_angle; theta = upper_elevation * base_angle;
+        ring_upper[i] = radius * new Vector3((float)(Math.Sin(phi) * Math.Cos(theta)), (float)(Math.Cos(phi) * Math.Cos(theta)), (float)Math.Sin(theta));
+        phi = (i + 0.0f) * step_angle; theta = -(upper_elevation * base_angle);
+        ring_lower[i] = radius * new Vector3((float)(Math.Sin(phi) * Math.Cos(theta)), (float)(Math.Cos(phi) * Math.Cos(theta)), (float)Math.Sin(theta));
+        phi = (i + 0.0f) * step_angle; theta = -(top_elevation * base_angle);
+        ring_bottom[i] = radius * new Vector3((float)(Math.Sin(phi) * Math.Cos(theta)), (float)(Math.Cos(phi) * Math.Cos(theta)), (float)Math.Sin(theta));
       }
       // Kilominx and Megaminx share this layout. Only the per-face subdivision in
       // CreateKilominxEdge differs by type.
@@ -961,9 +961,9 @@ namespace Celeste.Mod.EllaFen{
       Axis ax = list_axis.FirstOrDefault(t => t.GetAxisType == type);
       // Any rotate_direction other than "Clockwise", or "Default" with the clockwise flag set,
       // turns counter-clockwise.
-      bool dirction_flag = rotate_direction == "Clockwise" || (rotate_direction == "Default" && is_rotate_clockwise);
+      bool is_clockwise = rotate_direction == "Clockwise" || (rotate_direction == "Default" && is_rotate_clockwise);
       if(ax == null) return false;
-      return TryRotateAxis(ax, dirction_flag, is_manual);
+      return TryRotateAxis(ax, is_clockwise, is_manual);
     }
     private bool TryRotateAxis(Axis axis, bool is_clockwise, bool is_manual = true){
       // A solved cube refuses every turn. During the scramble only non-manual turns are accepted,
@@ -1027,9 +1027,9 @@ namespace Celeste.Mod.EllaFen{
           if(delay_scramble > 0) delay_scramble -= Engine.DeltaTime;
           else if(id_scramble >= scramble_rotates.Length) state = RCMEnum_CubeState.Normal;
           else{
-            int inxas = scramble_rotates[id_scramble];
-            int id_axis = Math.Abs(inxas) - 1;
-            bool direction = inxas > 0;
+            int scramble_move = scramble_rotates[id_scramble];
+            int id_axis = Math.Abs(scramble_move) - 1;
+            bool direction = scramble_move > 0;
             TryRotateAxis(list_axis[id_axis], direction, false);
             // One scramble move is issued per finished animation, with a sound on every third
             // move.
@@ -1062,14 +1062,14 @@ namespace Celeste.Mod.EllaFen{
 
       // The particle colour advances every frame through these six colours.
       Color[] mass_colors = new Color[]{COLOR_UP, COLOR_LEFT, COLOR_FRONT, COLOR_DOWN, COLOR_RIGHT, COLOR_BACK};
-      float angle_particles = 0, delx;
+      float angle_particles = 0, spin_speed;
       int id_color = 0;
       // The spin rate ramps by 2.4 per second up to 12, which takes about 5 seconds. It then
       // decays at 10 per second, about 1.2 seconds, before the final burst.
-      for(delx = 0; delx < 12;){
-        projection.AddVectorRotate(new Vector3(0.24f * delx * Engine.DeltaTime, delx * Engine.DeltaTime, 0));
-        delx += 2.4f * Engine.DeltaTime;
-        angle_particles += 0.3f * delx * Engine.DeltaTime;
+      for(spin_speed = 0; spin_speed < 12;){
+        projection.AddVectorRotate(new Vector3(0.24f * spin_speed * Engine.DeltaTime, spin_speed * Engine.DeltaTime, 0));
+        spin_speed += 2.4f * Engine.DeltaTime;
+        angle_particles += 0.3f * spin_speed * Engine.DeltaTime;
         // Two particles are emitted on opposite sides of a circle of radius 0.8·cube_size (40 at
         // cube_size 50).
         level.ParticlesFG.Emit(ParticleTypes.SparkyDust, Center + new Vector2(0.8f * cube_size * (float)Math.Cos(angle_particles), 0.8f * cube_size * (float)Math.Sin(angle_particles)), mass_colors[id_color]);
@@ -1077,8 +1077,8 @@ namespace Celeste.Mod.EllaFen{
         if(++id_color >= mass_colors.Length) id_color = 0;
         yield return null;
       }
-      for(; delx > 0; delx -= 10 * Engine.DeltaTime){
-        projection.AddVectorRotate(new Vector3(0.2f * delx * Engine.DeltaTime, delx * Engine.DeltaTime, 0));
+      for(; spin_speed > 0; spin_speed -= 10 * Engine.DeltaTime){
+        projection.AddVectorRotate(new Vector3(0.2f * spin_speed * Engine.DeltaTime, spin_speed * Engine.DeltaTime, 0));
         yield return null;
       }
       yield return 0.3f;
