@@ -6,7 +6,7 @@ using System.Linq;
 namespace Celeste.Mod.EllaFen {
 	/// <summary>
 	/// A pixel icon drawn with 1 px rects. The first cnt_fill pixels, in list order, use the fill
-	/// colour. The offset moves it down, and it hides once the offset reaches accet_max.
+	/// colour. The offset moves it down, and it hides once the offset reaches offset_max.
 	/// </summary>
 	class CustomHeartDoorSprite {
 		private Vector2[] mass_pixels;
@@ -19,21 +19,21 @@ namespace Celeste.Mod.EllaFen {
 
 		private Color color_empty;
 
-		private float accet;
+		private float offset;
 
-		private float accet_max;
+		private float offset_max;
 
 		private int cnt_fill;
 
-		public CustomHeartDoorSprite(Vector2 pos, string list_pixels, Color color_fill, Color color_empty, float accet_max) {
+		public CustomHeartDoorSprite(Vector2 pos, string list_pixels, Color color_fill, Color color_empty, float offset_max) {
 			this.color_fill = color_fill;
 			this.color_empty = color_empty;
 
 			start = pos;
 			this.pos = pos;
 
-			accet = 0f;
-			this.accet_max = accet_max;
+			offset = 0f;
+			this.offset_max = offset_max;
 
 			string[] mass_dots = list_pixels.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
 			mass_pixels = new Vector2[mass_dots.Length];
@@ -46,13 +46,13 @@ namespace Celeste.Mod.EllaFen {
 			}
 		}
 
-		public void SetAccet(float accet) {
-			this.accet = accet;
-			pos = start + new Vector2(0f, accet);
+		public void SetOffset(float offset) {
+			this.offset = offset;
+			pos = start + new Vector2(0f, offset);
 		}
 
-		public void AddAccet(float add) {
-			SetAccet(accet + add);
+		public void AddOffset(float add) {
+			SetOffset(offset + add);
 		}
 
 		public void SetCountFill(float koef) {
@@ -61,7 +61,7 @@ namespace Celeste.Mod.EllaFen {
 		}
 
 		public void Render() {
-			if (accet < accet_max) {
+			if (offset < offset_max) {
 				for (int i = 0; i < mass_pixels.Length; ++i) Draw.Rect(pos + mass_pixels[i], 1f, 1f, i < cnt_fill ? color_fill : color_empty);
 			}
 		}

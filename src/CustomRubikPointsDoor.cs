@@ -130,13 +130,13 @@ namespace Celeste.Mod.EllaFen {
 
 			sprite_size = data.Int("spriteSize", 12);
 
-			List<int> lst = new List<int>();
+			List<int> row_lengths = new List<int>();
 			int left = cnt;
 			// Splits the sprites into rows of at most "columns": 5 sprites in 2 columns give rows
 			// of 2, 2, 1.
 			while (left > 0) {
 				int x = left > columns ? columns : left;
-				lst.Add(x);
+				row_lengths.Add(x);
 
 				left -= x;
 			}
@@ -147,7 +147,7 @@ namespace Celeste.Mod.EllaFen {
 			for (int i = 0; i < mass_sprites.Length; ++i) {
 				// Each row is centred on the door's middle. The limit works out so that a sprite
 				// stops drawing when its top reaches h - sprite_size/2 below the door top.
-				mass_sprites[i] = new CustomHeartDoorSprite(new Vector2((int)Position.X + w / 2 + sprite_size * (column - 0.5f * lst[row]), (int)Position.Y + h / 2 + sprite_size * row + textDY + spritesDY), list_dots, fillColor, emptyColor, -textDY - spritesDY - sprite_size / 2 + h / 2 - Math.Abs(sprite_size * row));
+				mass_sprites[i] = new CustomHeartDoorSprite(new Vector2((int)Position.X + w / 2 + sprite_size * (column - 0.5f * row_lengths[row]), (int)Position.Y + h / 2 + sprite_size * row + textDY + spritesDY), list_dots, fillColor, emptyColor, -textDY - spritesDY - sprite_size / 2 + h / 2 - Math.Abs(sprite_size * row));
 				
 				if (++column >= columns) {
 					row++;
@@ -254,11 +254,8 @@ namespace Celeste.Mod.EllaFen {
 			yield return 0.6f;
 
 			Audio.Play("event:/game/09_core/frontdoor_unlock");
-			bool is_have_center = rows % 2 == 1;
 			foreach (CustomHeartDoorSprite sprite in mass_sprites) {
-				float accet = 8f;
-
-				sprite.SetAccet(accet);
+				sprite.SetOffset(8f);
 			}
 			is_opened_visual = true;
 
@@ -290,7 +287,7 @@ namespace Celeste.Mod.EllaFen {
 			while (height > 8f) {
 				height -= 120f * Engine.DeltaTime;
 				
-				foreach (CustomHeartDoorSprite sprite in mass_sprites) sprite.AddAccet(120f * Engine.DeltaTime);
+				foreach (CustomHeartDoorSprite sprite in mass_sprites) sprite.AddOffset(120f * Engine.DeltaTime);
 
 				solidTop.Collider.Height = height;
 				solidBottom.Collider.Height = height;
@@ -323,7 +320,7 @@ namespace Celeste.Mod.EllaFen {
 			solidBottom.Y = Position.Y + h - height;
 
 			// int.MaxValue puts every sprite past its limit, so none draw.
-			foreach (var particle in mass_sprites) particle.SetAccet(int.MaxValue);
+			foreach (var sprite in mass_sprites) sprite.SetOffset(int.MaxValue);
 		}
 
 		public override void Render() {
