@@ -9,7 +9,7 @@ namespace Celeste.Mod.EllaFen {
 	class CustomRubikWaveText : Entity {
 		private Player player;
 		
-		private Vector2 del;
+		private Vector2 text_offset;
 		
 		private CustomTimer timer;
 
@@ -30,7 +30,7 @@ namespace Celeste.Mod.EllaFen {
 		public CustomRubikWaveText(Player player, string text, float ttl = 7.0f) {
 			this.player = player;
 
-			del = new Vector2(-(CustomTextController.GetTextLength(text) / 2), 0f);
+			text_offset = new Vector2(-(CustomTextController.GetTextLength(text) / 2), 0f);
 			clr_normal = Color.White;
 			mass_color_wave = new Color[5];
 			mass_color_wave[0] = Calc.HexToColor("FF0000");
@@ -72,7 +72,7 @@ namespace Celeste.Mod.EllaFen {
 		public override void Render() {
 			base.Render();
 
-			Vector2 pos = player.Center + new Vector2(0f, -24f) + del;
+			Vector2 pos = player.Center + new Vector2(0f, -24f) + text_offset;
 			Vector2 jiggle = Vector2.Zero;
 
 			for (int i = 0; i < text.Length; ++i) {

@@ -27,16 +27,16 @@ namespace Celeste.Mod.EllaFen {
         public bool isFinished { get; private set; }
 
         //общий конструктор - запоминает параметры вращения
-        private RotationEvent(Axis axis, List<Sticker> list_stickers, double angle, float millis_ttl) { 
+        private RotationEvent(Axis axis, List<Sticker> list_stickers, double angle, float ttl) { 
             // angle starts at 0, so the stickers' saved vertices are the starting pose.
-            this.axis = axis; this.list_stickers = list_stickers; angle_res = angle; this.angle = 0; this.ttl = millis_ttl;
+            this.axis = axis; this.list_stickers = list_stickers; angle_res = angle; this.angle = 0; this.ttl = ttl;
             // Keys are compared by exact Vector3 equality. Vertices with identical coordinates
             // share one entry, which is fine because they also share the same target.
             dict_moves = new Dictionary<Vector3, Vector3>();
         }
 
         //конструктор, выраженный через повороты с подтягиванием к существующим вершинам
-        public RotationEvent(Axis axis, List<Sticker> list_stickers, double angle, float millis_ttl, string type_moves) : this(axis, list_stickers, angle, millis_ttl) {
+        public RotationEvent(Axis axis, List<Sticker> list_stickers, double angle, float ttl, string type_moves) : this(axis, list_stickers, angle, ttl) {
 
             //точки, к которым можно подтянуть повернутые вершины
             List<Vector3> pts_to_push = new List<Vector3>();
@@ -74,7 +74,7 @@ namespace Celeste.Mod.EllaFen {
         }
 
         //конструктор, выражнный через вращения по RotationGrid
-        public RotationEvent(Axis axis, List<Sticker> list_stickers, double angle, float millis_ttl, RotationGrid grid) : this(axis, list_stickers, angle, millis_ttl) {
+        public RotationEvent(Axis axis, List<Sticker> list_stickers, double angle, float ttl, RotationGrid grid) : this(axis, list_stickers, angle, ttl) {
             // Keys here are the current vertices, while Finish reads them by saved vertices, so
             // the two must be equal when this event is created.
             foreach (Sticker s in list_stickers)

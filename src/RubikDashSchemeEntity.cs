@@ -40,8 +40,8 @@ namespace Celeste.Mod.EllaFen {
 						// Any other text must name an RCMEnum_AxisType member. The matching
 						// "dash…Direction" attribute is passed to TryRotateAxis unchanged.
 						RCMEnum_AxisType edge = (RCMEnum_AxisType)Enum.Parse(typeof(RCMEnum_AxisType), act);
-						string rd = data.Attr("dash"+str+"Direction", "");
-						action = (RubikCube cube) => cube.TryRotateAxis(edge, rd, true); break;
+						string rotate_direction = data.Attr("dash"+str+"Direction", "");
+						action = (RubikCube cube) => cube.TryRotateAxis(edge, rotate_direction, true); break;
 				}
 				// a and b are the x and y signs of the dash, with y growing downward, so Up is (0,
 				// -1).

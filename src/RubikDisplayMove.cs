@@ -64,32 +64,32 @@ namespace Celeste.Mod.EllaFen {
 				CustomTextController.DrawText(txt, this.pos_title - new Vector2(text_length/2, 0), this.color_text_title);
 			}
 			if(this.cube.GetState == RCMEnum_CubeState.Normal || this.cube.GetState == RCMEnum_CubeState.Solved) {
-				bool is_gt_than_row = false;
-				int a = 0;
-				int b = 0;
-				// mt is the row index of the last move. For example, 10 moves in 3 columns give
-				// (10-1)/3 = 3. Below one column, the loop below puts each move on its own row.
-				int mt = (this.cube.GetJournalManual.GetListMoves.Count - 1)/Math.Max(1, this.columns);
-				if(mt > this.row_max) {
-					// When the rows exceed row_max, b starts negative so the oldest rows are
-					// skipped and the newest stay visible. For example, mt 5 and row_max 3 start b
-					// at -2.
-					b -= mt - this.row_max;
-					is_gt_than_row = true;
+				bool is_rows_skipped = false;
+				int column = 0;
+				int row = 0;
+				// last_row is the row index of the last move. For example, 10 moves in 3 columns
+				// give (10-1)/3 = 3. Below one column, the loop below puts each move on its own row.
+				int last_row = (this.cube.GetJournalManual.GetListMoves.Count - 1)/Math.Max(1, this.columns);
+				if(last_row > this.row_max) {
+					// When the rows exceed row_max, row starts negative so the oldest rows are
+					// skipped and the newest stay visible. For example, last_row 5 and row_max 3
+					// start row at -2.
+					row -= last_row - this.row_max;
+					is_rows_skipped = true;
 				}
 				foreach(JournalMove mv in this.cube.GetJournalManual.GetListMoves) {
-					if(b >= 0) {
+					if(row >= 0) {
 						// The first cell actually drawn becomes "..." to mark the skipped moves.
 						// The flag is then cleared, so this happens only once.
-						string str = is_gt_than_row ? "..." : mv.Description;
-						Vector2 pos = this.Position + new Vector2(this.colX + a*this.colDX, this.colY + b*this.colDY);
+						string str = is_rows_skipped ? "..." : mv.Description;
+						Vector2 pos = this.Position + new Vector2(this.colX + column*this.colDX, this.colY + row*this.colDY);
 						Color col = mv.isRegisteredInJournal ? this.color_text_moves : this.color_text_unreg;
 						CustomTextController.DrawText(str, pos, col);
-						is_gt_than_row = false;
+						is_rows_skipped = false;
 					}
-					if(++a >= this.columns) {
-						a = 0;
-						b++;
+					if(++column >= this.columns) {
+						column = 0;
+						row++;
 					}
 				}
 			}
