@@ -30,7 +30,7 @@ namespace Celeste.Mod.EllaFen {
 
             // SetChar finds its argument with IndexOf on this string, so only characters from this
             // string may be passed to it.
-            list_letters = "0123456789ABCDEFGHIJKLMNPQRSTUVWXYZ";
+            list_letters = SeedController.SEED_LETTERS;
 
             // Sets the current and target positions together, so a new picker shows '0' with no
             // scroll animation.
