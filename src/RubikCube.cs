@@ -359,13 +359,13 @@ namespace Celeste.Mod.EllaFen{
       Vector3[] S = new Vector3[countSides];
       Vector3[] a = new Vector3[countSides];
       Vector3[] b = new Vector3[countSides];
-      Vector3[] center_sides = new Vector3[4];
+      Vector3[] square_corners = new Vector3[4];
       double[] p = new double[countSides];
       double[] q = new double[countSides];
       // At cube_size 50: half-square 37.5, line distance r = 20.625, and layer offset 4.6875.
-      float center_circle = 0.75f * cube_size;
-      float layer_offset = 0.125f * center_circle;
-      double r = 0.55f * center_circle;
+      float half_square = 0.75f * cube_size;
+      float layer_offset = 0.125f * half_square;
+      double r = 0.55f * half_square;
       double gamma = 0.8576548004221259;
       // Each of the five cut lines is perpendicular to a radius at 72° steps and at distance r
       // from the centre. It is stored as y = p·x + q.
@@ -388,21 +388,21 @@ namespace Celeste.Mod.EllaFen{
       for(int i = 0; i < countSides; i++){
         Vector3[] choose = new Vector3[4];
         double sp = p[i], sq = q[i], nx, ny;
-        nx = center_circle;
+        nx = half_square;
         ny = sp * nx + sq;
-        // Each line is tested against the four sides of the square of half-size center_circle. A
-        // real hit always has one coordinate equal to ±center_circle, so a slot left at
+        // Each line is tested against the four sides of the square at ±half_square. A
+        // real hit always has one coordinate equal to ±half_square, so a slot left at
         // Vector3.Zero means "no hit".
-        if(Math.Abs(ny) <= center_circle) choose[0] = new Vector3((float)nx, (float)ny, 0);
-        nx = -center_circle;
+        if(Math.Abs(ny) <= half_square) choose[0] = new Vector3((float)nx, (float)ny, 0);
+        nx = -half_square;
         ny = sp * nx + sq;
-        if(Math.Abs(ny) <= center_circle) choose[1] = new Vector3((float)nx, (float)ny, 0);
-        ny = center_circle;
+        if(Math.Abs(ny) <= half_square) choose[1] = new Vector3((float)nx, (float)ny, 0);
+        ny = half_square;
         nx = (ny - sq) / sp;
-        if(Math.Abs(nx) <= center_circle) choose[2] = new Vector3((float)nx, (float)ny, 0);
-        ny = -center_circle;
+        if(Math.Abs(nx) <= half_square) choose[2] = new Vector3((float)nx, (float)ny, 0);
+        ny = -half_square;
         nx = (ny - sq) / sp;
-        if(Math.Abs(nx) <= center_circle) choose[3] = new Vector3((float)nx, (float)ny, 0);
+        if(Math.Abs(nx) <= half_square) choose[3] = new Vector3((float)nx, (float)ny, 0);
         // a and b are the two hits, in the fixed order of the four tests above. The sticker and
         // edge index lists below depend on that order.
         a[i] = choose.Last(t => t != Vector3.Zero);
@@ -410,10 +410,10 @@ namespace Celeste.Mod.EllaFen{
       }
       Vector3 up = new Vector3(0, 0, -layer_offset);
       Vector3 down = new Vector3(0, 0, layer_offset);
-      center_sides[0] = new Vector3(center_circle, center_circle, 0);
-      center_sides[1] = new Vector3(center_circle, -center_circle, 0);
-      center_sides[2] = new Vector3(-center_circle, -center_circle, 0);
-      center_sides[3] = new Vector3(-center_circle, center_circle, 0);
+      square_corners[0] = new Vector3(half_square, half_square, 0);
+      square_corners[1] = new Vector3(half_square, -half_square, 0);
+      square_corners[2] = new Vector3(-half_square, -half_square, 0);
+      square_corners[3] = new Vector3(-half_square, half_square, 0);
       foreach(Vector3 n in new Vector3[]{up, down}){
         // The two layers are coloured by the sign of their Z offset.
         Color d = n.Z > 0 ? COLOR_UP : COLOR_DOWN;
@@ -425,13 +425,13 @@ namespace Celeste.Mod.EllaFen{
         list_stickers.Add(new Sticker(d, new Vector3[]{S[1] + n, S[2] + n, a[3] + n, b[1] + n}));
         list_stickers.Add(new Sticker(d, new Vector3[]{S[2] + n, S[3] + n, a[4] + n, a[2] + n}));
         list_stickers.Add(new Sticker(d, new Vector3[]{S[3] + n, S[4] + n, b[0] + n, b[3] + n}));
-        list_stickers.Add(new Sticker(d, new Vector3[]{S[4] + n, S[0] + n, a[1] + n, center_sides[0] + n, b[4] + n}));
+        list_stickers.Add(new Sticker(d, new Vector3[]{S[4] + n, S[0] + n, a[1] + n, square_corners[0] + n, b[4] + n}));
 
         // Middle sheets
         list_stickers.Add(new Sticker(d, new Vector3[]{S[0] + n, a[0] + n, a[1] + n}));
-        list_stickers.Add(new Sticker(d, new Vector3[]{S[1] + n, b[1] + n, center_sides[3] + n, b[2] + n}));
-        list_stickers.Add(new Sticker(d, new Vector3[]{S[2] + n, a[2] + n, center_sides[2] + n, a[3] + n}));
-        list_stickers.Add(new Sticker(d, new Vector3[]{S[3] + n, b[3] + n, center_sides[1] + n, a[4] + n}));
+        list_stickers.Add(new Sticker(d, new Vector3[]{S[1] + n, b[1] + n, square_corners[3] + n, b[2] + n}));
+        list_stickers.Add(new Sticker(d, new Vector3[]{S[2] + n, a[2] + n, square_corners[2] + n, a[3] + n}));
+        list_stickers.Add(new Sticker(d, new Vector3[]{S[3] + n, b[3] + n, square_corners[1] + n, a[4] + n}));
         list_stickers.Add(new Sticker(d, new Vector3[]{S[4] + n, b[4] + n, b[0] + n}));
       }
       RCMEnum_AxisType[] cut_axis_types = new RCMEnum_AxisType[]{RCMEnum_AxisType.UpLeft, RCMEnum_AxisType.DownLeft, RCMEnum_AxisType.Down, RCMEnum_AxisType.DownRight, RCMEnum_AxisType.UpRight};
@@ -439,7 +439,7 @@ namespace Celeste.Mod.EllaFen{
       // turns.
       for(int i = 0; i < countSides; i++) list_axis.Add(new AxisSurface(S[i] + up, S[i] + down, S[(i + 1) % countSides] + down, (S[i] + S[(i+1) % countSides]) / 2, cut_axis_types[i], 2, RCMEnum_AxisDirection.Normal));
       
-      Vector3[] edgevertices = new Vector3[]{a[0], a[1], center_sides[0], b[4], b[0], b[3], center_sides[1], a[4], a[2], center_sides[2], a[3], b[1], center_sides[3], b[2], a[0]};
+      Vector3[] edgevertices = new Vector3[]{a[0], a[1], square_corners[0], b[4], b[0], b[3], square_corners[1], a[4], a[2], square_corners[2], a[3], b[1], square_corners[3], b[2], a[0]};
       // There must be exactly one colour per consecutive pair of edgevertices: 14 colours for the
       // closed loop of 15 points ending at a[0].
       Color[] edgecolors = new Color[]{COLOR_BACK, COLOR_BACK, COLOR_RIGHT, COLOR_RIGHT, COLOR_RIGHT, COLOR_RIGHT, COLOR_FRONT, COLOR_FRONT, COLOR_FRONT, COLOR_LEFT, COLOR_LEFT, COLOR_LEFT, COLOR_BACK, COLOR_BACK};
